@@ -69,7 +69,8 @@ namespace ThetaUVC_Register
 
         /// <summary>
         /// Off the owner thread it calls itself through Invoke with local copies of the arguments.
-        /// Invoke blocks until that call finishes, so isSuccess is set before returning. An
+        /// Invoke blocks until that call finishes, so isSuccess and the copies, which hold the
+        /// answer and are handed back through the arguments, are set before returning. An
         /// exception from PtpFunc is logged and gives false.
         /// </summary>
         private bool ExecPTP(ref string arg1, ref string arg2, ref string arg3, ref string arg4)
@@ -83,6 +84,7 @@ namespace ThetaUVC_Register
                     isSuccess = ExecPTP(ref P1, ref P2, ref P3, ref P4);
                 };
                 controlForWIA.Invoke(mInvoker);
+                arg1 = P1; arg2 = P2; arg3 = P3; arg4 = P4;
             }
             else
             {
