@@ -24,19 +24,21 @@ namespace UVCTalk
             }
             string[] words = command.Split(new[] { ' ' }, 4);
             string name = words.Length > 1 ? words[1] : string.Empty;
+            string model = Path.Combine(camera, "model");
+            string serial = Path.Combine(camera, "serial");
             if (name == "enable-rshell")
             {
                 return 0;
             }
-            if (name == "GetModelAndSerialNumber" && File.Exists(Path.Combine(camera, "model")) && File.Exists(Path.Combine(camera, "serial")))
+            if (name == "GetModelAndSerialNumber" && File.Exists(model) && File.Exists(serial))
             {
-                data1 = File.ReadAllText(Path.Combine(camera, "model")).Trim();
-                data2 = File.ReadAllText(Path.Combine(camera, "serial")).Trim();
+                data1 = File.ReadAllText(model).Trim();
+                data2 = File.ReadAllText(serial).Trim();
                 return 0;
             }
-            if (name == "propaget" && words.Length == 3 && words[2] == "cameraSerialNumber" && File.Exists(Path.Combine(camera, "serial")))
+            if (name == "propaget" && words.Length == 3 && words[2] == "cameraSerialNumber" && File.Exists(serial))
             {
-                data1 = File.ReadAllText(Path.Combine(camera, "serial")).Trim();
+                data1 = File.ReadAllText(serial).Trim();
                 return 0;
             }
             if (name == "PullFileDirect" && words.Length == 4)
