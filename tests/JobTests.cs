@@ -241,7 +241,7 @@ namespace ThetaUVC_Register.Tests
             RollingLogger.Instance.Write("Class", "Method", "first");
             RollingLogger.Instance.Write("Class", "Method", "second");
 
-            string[] lines = File.ReadAllLines(Path.Combine(root, "new log folder", "test_" + DateTime.Now.ToString("yyyyMMdd") + ".log"));
+            string[] lines = ReadLog().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             Assert.That(lines.Length, Is.EqualTo(2));
             StringAssert.EndsWith("\tClass\tMethod\tfirst", lines[0]);
             StringAssert.EndsWith("\tClass\tMethod\tsecond", lines[1]);
