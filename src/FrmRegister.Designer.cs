@@ -27,7 +27,11 @@ namespace ThetaUVC_Register
                 DataRegister dataRegister = new DataRegister();
                 isRegistered = dataRegister.Register(SerialNumber);
                 SetStatus(100, string.Empty);
-                lblDesc.Text = isRegistered ? successMessage1 + string.Format("{0}({1}{2})", Model, DataRegister.thetaSPrefix, SerialNumber) + successMessage2 : failMessage1 + string.Format("{0}({1}{2})", Model, DataRegister.thetaSPrefix, SerialNumber) + failMessage2;
+                MethodInvoker mInvoker = delegate()
+                {
+                    lblDesc.Text = isRegistered ? successMessage1 + string.Format("{0}({1}{2})", Model, DataRegister.thetaSPrefix, SerialNumber) + successMessage2 : failMessage1 + string.Format("{0}({1}{2})", Model, DataRegister.thetaSPrefix, SerialNumber) + failMessage2;
+                };
+                this.Invoke(mInvoker);
                 Thread.Sleep(1000);
             };
             worker.RunWorkerAsync();

@@ -153,6 +153,8 @@ namespace ThetaUVC_Register.Tests
         [Test]
         public void Register_ReportsProgressAndClosesWithOkOrAbort()
         {
+            // As under a debugger: a control touched off its own thread throws.
+            Control.CheckForIllegalCrossThreadCalls = true;
             var progress = new List<int>();
             string desc;
             Assert.That(ShowRegister(progress, out desc), Is.EqualTo(DialogResult.OK));
@@ -294,8 +296,10 @@ namespace ThetaUVC_Register.Tests
             {
                 var bar = (ProgressBar)form.Controls["prbStatus"];
                 form.Controls["lblStatusDesc"].TextChanged += (sender, e) => progress.Add(bar.Value);
+                string changed = null;
+                form.Controls["lblDesc"].TextChanged += (sender, e) => changed = ((Control)sender).Text;
                 DialogResult result = form.ShowDialog();
-                desc = form.Controls["lblDesc"].Text;
+                desc = changed;
                 return result;
             }
         }
