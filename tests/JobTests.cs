@@ -42,6 +42,8 @@ namespace ThetaUVC_Register.Tests
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(root, "config"));
             Environment.SetEnvironmentVariable("UVCTALK_CAMERA", camera);
             previousDirectory = Environment.CurrentDirectory;
+            // As under a debugger: a control touched off its own thread throws.
+            Control.CheckForIllegalCrossThreadCalls = true;
             // The accessor belongs to the thread that first uses it: the one that runs these tests.
             ThetaSAccessor.Instance.Connect();
         }
@@ -153,8 +155,6 @@ namespace ThetaUVC_Register.Tests
         [Test]
         public void Register_ReportsProgressAndClosesWithOkOrAbort()
         {
-            // As under a debugger: a control touched off its own thread throws.
-            Control.CheckForIllegalCrossThreadCalls = true;
             var progress = new List<int>();
             string desc;
             Assert.That(ShowRegister(progress, out desc), Is.EqualTo(DialogResult.OK));
