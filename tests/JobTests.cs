@@ -26,8 +26,9 @@ namespace ThetaUVC_Register.Tests
     [TestFixture]
     public class JobTests
     {
+        private const string Model = "Sample Camera";
         private const string Serial = "00012345";
-        private const string Shown = "Sample Camera(XS00012345)";
+        private const string Shown = Model + "(XS" + Serial + ")";
         private static readonly byte[] TableA = Enumerable.Range(0, 300).Select(i => (byte)i).ToArray();
         private static readonly byte[] TableB = Enumerable.Range(0, 200).Select(i => (byte)(i * 5 + 1)).ToArray();
         private string root, work, camera, previousDirectory;
@@ -59,7 +60,7 @@ namespace ThetaUVC_Register.Tests
         public void MakeCameraAndWorkFolder()
         {
             Directory.CreateDirectory(Path.Combine(camera, "isp"));
-            File.WriteAllText(Path.Combine(camera, "model"), "Sample Camera");
+            File.WriteAllText(Path.Combine(camera, "model"), Model);
             File.WriteAllText(Path.Combine(camera, "serial"), Serial);
             File.WriteAllBytes(Path.Combine(camera, "isp", "afn_CDcA.bin"), TableA);
             File.WriteAllBytes(Path.Combine(camera, "isp", "afn_CDcB.bin"), TableB);
@@ -230,7 +231,7 @@ namespace ThetaUVC_Register.Tests
 
             Assert.That(Pump(() => task.IsCompleted), Is.True);
             Assert.That(results, Is.All.True);
-            Assert.That(new[] { model, serial, serialAlone }, Is.EqualTo(new[] { "Sample Camera", Serial, Serial }));
+            Assert.That(new[] { model, serial, serialAlone }, Is.EqualTo(new[] { Model, Serial, Serial }));
             Assert.That(File.ReadAllBytes(Path.Combine("pulled", "a.bin")), Is.EqualTo(TableA));
             Assert.That(File.ReadAllBytes(Path.Combine("pulled", "b.bin")), Is.EqualTo(TableB));
         }
@@ -292,7 +293,7 @@ namespace ThetaUVC_Register.Tests
 
         private static DialogResult ShowRegister(List<int> progress, out string desc)
         {
-            using (var form = new FrmRegister { Model = "Sample Camera", SerialNumber = Serial })
+            using (var form = new FrmRegister { Model = Model, SerialNumber = Serial })
             {
                 var bar = (ProgressBar)form.Controls["prbStatus"];
                 form.Controls["lblStatusDesc"].TextChanged += (sender, e) => progress.Add(bar.Value);
