@@ -64,31 +64,31 @@ namespace ThetaUVC_Register
                     if (success)
                     {
                         // シリアルナンバー登録
-                        using (FrmRegister FrmRegister = new FrmRegister())
+                        using (FrmRegister frmRegister = new FrmRegister())
                         {
-                            FrmRegister.Left = left;
-                            FrmRegister.Top = top;
-                            FrmRegister.StartPosition = FormStartPosition.Manual;
+                            frmRegister.Left = left;
+                            frmRegister.Top = top;
+                            frmRegister.StartPosition = FormStartPosition.Manual;
                             // RALVIRIX THETA V から取得した情報の引き継ぎ
-                            FrmRegister.Model = model;
-                            FrmRegister.SerialNumber = serial;
-                            success = (DialogResult.OK == FrmRegister.ShowDialog());
+                            frmRegister.Model = model;
+                            frmRegister.SerialNumber = serial;
+                            success = (DialogResult.OK == frmRegister.ShowDialog());
 
                             // 次の画面の座標を引き継ぎ
-                            left = FrmRegister.Left;
-                            top = FrmRegister.Top;
+                            left = frmRegister.Left;
+                            top = frmRegister.Top;
                         }
                     }
-                    using (FrmFinish FrmFinish = new FrmFinish())
+                    using (FrmFinish frmFinish = new FrmFinish())
                     {
-                        FrmFinish.Left = left;
-                        FrmFinish.Top = top;
-                        FrmFinish.StartPosition = FormStartPosition.Manual;
+                        frmFinish.Left = left;
+                        frmFinish.Top = top;
+                        frmFinish.StartPosition = FormStartPosition.Manual;
                         // RALVIRIX THETA V から取得した情報の引き継ぎ
-                        FrmFinish.Model = model;
-                        FrmFinish.SerialNumber = serial;
-                        FrmFinish.IsSuccessRegister = success;
-                        FrmFinish.ShowDialog();
+                        frmFinish.Model = model;
+                        frmFinish.SerialNumber = serial;
+                        frmFinish.IsSuccessRegister = success;
+                        frmFinish.ShowDialog();
                     }
                 }
                 else
