@@ -53,8 +53,7 @@ namespace ThetaUVC_Register {
             string path = Path.Combine(saveDirectoryBaseName, serialNumberWithPrefix);
             bool isExisteFiles = (File.Exists(Path.Combine(path, saveCnv1FileName))) && File.Exists(Path.Combine(path, saveCnv2FileName));
             bool isExisteRegistor = false;
-            string keyName = registoryPath32;
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(Path.Combine(keyName, serialNumberWithPrefix)))
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(Path.Combine(registoryPath32, serialNumberWithPrefix)))
             {
                 if (key != null)
                 {
@@ -192,13 +191,12 @@ namespace ThetaUVC_Register {
                     if (isValid && Encrypt(keyPhrase, tempCnv1FileFullName, cnv1FileFullName) && Encrypt(keyPhrase, tempCnv2FileFullName, cnv2FileFullName))
                     {
                         Logger.RollingLogger.Instance.Write(this.GetType().FullName, MethodInfo.GetCurrentMethod().Name, "Success to encrypt.");
-                        string keyName = registoryPath32;
                         try
                         {
                             // CreateSubKey opens or creates the subkey and SetValue overwrites
                             // earlier values, so registering the same serial again replaces its
                             // paths; an exception here records E05 and leaves isSuccess false.
-                            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Path.Combine(keyName, serialNumberWithPrefix)))
+                            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Path.Combine(registoryPath32, serialNumberWithPrefix)))
                             {
                                 key.SetValue(registoryCnv1Key, cnv1FileFullName);
                                 key.SetValue(registoryCnv2Key, cnv2FileFullName);
