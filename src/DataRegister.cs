@@ -10,8 +10,6 @@ using System;
 using System.Text;
 using System.Reflection;
 using System.IO;
-using ThetaUVC_Register;
-using UVCTalk;
 
 namespace ThetaUVC_Register {
     /// <summary>

@@ -7,8 +7,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using UVCTalk;
-using ThetaUVC_Register;
 
 namespace ThetaUVC_Register
 {

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using UVCTalk;
-using ThetaUVC_Register;
 
 namespace ThetaUVC_Register
 {

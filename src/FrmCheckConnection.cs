@@ -4,8 +4,6 @@
  * OK is enabled only while both succeed, and FormClosed stops and disposes the timer.
  */
 using System.Windows.Forms;
-using UVCTalk;
-using ThetaUVC_Register;
 
 namespace ThetaUVC_Register
 {
